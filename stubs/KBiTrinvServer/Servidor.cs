@@ -70,8 +70,8 @@ namespace KBiTrinvServer
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            if (string.IsNullOrEmpty(ProviderName)) { throw new FaultException("Proveedor vacío"); }
             var tablas = Tablas();
+            if (string.IsNullOrEmpty(ProviderName)) { throw new FaultException("Proveedor vacío"); }
             if (!tablas.ContainsKey(ProviderName)) { tablas[ProviderName] = new List<byte[]>(); }
             tablas[ProviderName].AddRange(Texto(Delta).Split('\n').Select(r => Encoding.UTF8.GetBytes(r)));
             ErrorCount = 0;
