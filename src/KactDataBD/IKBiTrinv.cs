@@ -7,7 +7,7 @@ namespace KBiTrinvBD
     [Guid("4DC7BA18-7617-4367-BA49-8DA17E845FF6")]
     public interface IKBiTrinv
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStServicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out  string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
