@@ -307,9 +307,9 @@ namespace KBiTrinvBD
             {
                 throw new System.Runtime.InteropServices.COMException(err.Message);
             }
-            catch (CommunicationException timeout)
+            catch (CommunicationException comuex)
             {
-                throw new System.Runtime.InteropServices.COMException(timeout.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(comuex.GetType().FullName + Message);
             }
             catch (TimeoutException timeout)
             {
@@ -330,9 +330,9 @@ namespace KBiTrinvBD
             {
                 throw new System.Runtime.InteropServices.COMException(err.Message);
             }
-            catch (CommunicationException timeout)
+            catch (CommunicationException comuex)
             {
-                throw new System.Runtime.InteropServices.COMException(timeout.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(comuex.GetType().FullName + "  " + Message);
             }
             catch (TimeoutException timeout)
             {
@@ -353,9 +353,9 @@ namespace KBiTrinvBD
             {
                 throw new System.Runtime.InteropServices.COMException(err.Message);
             }
-            catch (CommunicationException timeout)
+            catch (CommunicationException comuex)
             {
-                throw new System.Runtime.InteropServices.COMException(timeout.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(comuex.GetType().FullName + "  " + Message);
             }
             catch (TimeoutException timeout)
             {
@@ -379,9 +379,9 @@ namespace KBiTrinvBD
             {
                 throw new System.Runtime.InteropServices.COMException(err.Message);
             }
-            catch (CommunicationException timeout)
+            catch (CommunicationException comuex)
             {
-                throw new System.Runtime.InteropServices.COMException(timeout.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(comuex.GetType().FullName + "  " + Message);
             }
             catch (TimeoutException timeout)
             {
@@ -404,9 +404,9 @@ namespace KBiTrinvBD
             {
                 throw new System.Runtime.InteropServices.COMException(err.Message);
             }
-            catch (CommunicationException timeout)
+            catch (CommunicationException comuex)
             {
-                throw new System.Runtime.InteropServices.COMException(timeout.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(comuex.GetType().FullName + "  " + Message);
             }
             catch (TimeoutException timeout)
             {
@@ -428,9 +428,9 @@ namespace KBiTrinvBD
             {
                 throw new System.Runtime.InteropServices.COMException(err.Message);
             }
-            catch (CommunicationException timeout)
+            catch (CommunicationException comuex)
             {
-                throw new System.Runtime.InteropServices.COMException(timeout.GetType().FullName + "  " + Message);
+                throw new System.Runtime.InteropServices.COMException(comuex.GetType().FullName + "  " + Message);
             }
             catch (TimeoutException timeout)
             {
