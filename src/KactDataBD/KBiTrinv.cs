@@ -397,8 +397,7 @@ namespace KBiTrinvBD
             try
             {
                 object[] pData = (object[])pDataIN;
-                int prog = com.GenerarRMT(pData);
-                return prog;
+                return com.GenerarRMT(pData);
             }
             catch (FaultException err)
             {
